@@ -48,7 +48,7 @@ namespace NXOpen.UF
         /// </summary>
         public void SpecifyScreenPosition(string message, MotionFnT motionCb, IntPtr clientData, double[] screenPos, out Tag viewTag, out int response)
         {
-            Console.Write(message + ": ");
+            Console.WriteLine(message + ":");
             string[] words = (Console.In.ReadLine() ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             viewTag = Tag.Null;
             response = 2;
