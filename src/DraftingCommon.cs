@@ -288,9 +288,9 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
             theUFSession.Ui.SpecifyScreenPosition("Select an Object", MotionCallback, System.IntPtr.Zero, pos, out tag1, out response1);
             theUFSession.Ui.UnlockUgAccess(1);
 
-            // Only response 1 is treated as an accepted point; every other response returns null
-            // and ends the caller's loop.
-            if (response1 == 1)
+            // Only the pick response is treated as an accepted point; every other response returns
+            // null and ends the caller's loop.
+            if (response1 == UFConstants.UF_UI_PICK_RESPONSE)
             {
                 return pos;
             }

@@ -44,14 +44,14 @@ namespace NXOpen.UF
 
         /// <summary>
         /// Reads the picked point as one line "x y" or "x y z"; an empty line or the end of input
-        /// cancels the pick. Response 1 means a point was picked.
+        /// cancels the pick. The pick response means a point was picked.
         /// </summary>
         public void SpecifyScreenPosition(string message, MotionFnT motionCb, IntPtr clientData, double[] screenPos, out Tag viewTag, out int response)
         {
             Console.WriteLine(message + ":");
             string[] words = (Console.In.ReadLine() ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             viewTag = Tag.Null;
-            response = 2;
+            response = UFConstants.UF_UI_CANCEL;
             if (words.Length == 0)
             {
                 return;
@@ -64,8 +64,14 @@ namespace NXOpen.UF
             var motionCbData = new MotionCbData();
             motionCb(screenPos, ref motionCbData, clientData);
             viewTag = Session.GetSession().Parts.Display.Views.WorkView.Tag;
-            response = 1;
+            response = UFConstants.UF_UI_PICK_RESPONSE;
         }
+    }
+
+    public static class UFConstants
+    {
+        public const int UF_UI_CANCEL = 2;
+        public const int UF_UI_PICK_RESPONSE = 5;
     }
 
     public class UFDisp
