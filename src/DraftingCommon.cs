@@ -38,11 +38,11 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
                         // The upper text is read through a builder on the existing symbol and the
                         // builder is destroyed right away; numberList stays index-aligned with
                         // myList.
-                        NXOpen.Annotations.IdSymbolBuilder diagram1 = workPart.Annotations.IdSymbols.CreateIdSymbolBuilder(idSymbol1);
+                        NXOpen.Annotations.IdSymbolBuilder idSymbolBuilder1 = workPart.Annotations.IdSymbols.CreateIdSymbolBuilder(idSymbol1);
 
-                        numberList.Add(diagram1.UpperText);
+                        numberList.Add(idSymbolBuilder1.UpperText);
 
-                        diagram1.Destroy();
+                        idSymbolBuilder1.Destroy();
                     }
                 }
                 var taggedObjects = myList.ToArray();
@@ -169,12 +169,12 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
                 }
 
                 NXOpen.Point3d orig = new NXOpen.Point3d(interestPoint[0], interestPoint[1], interestPoint[2]);
-                Numbering2(_preName, orig, i, idType, idSize);
+                NumberingAtPoint(_preName, orig, i, idType, idSize);
                 i = i + 1;
             } while (interestPoint != null);
         }
         
-        private static void Numbering(string _preName, Annotation myPanno, int i, string idType, int idSize)
+        private static void Numbering(string _preName, Annotation myAnnotation, int i, string idType, int idSize)
         {
             try
             {
@@ -205,7 +205,7 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
 
                 NXOpen.Annotations.Annotation.AssociativeOriginData assocOriginData1 = new NXOpen.Annotations.Annotation.AssociativeOriginData();
                 assocOriginData1.OriginType = NXOpen.Annotations.AssociativeOriginType.HorizontallyAligned;
-                assocOriginData1.HorizAnnotation = myPanno;
+                assocOriginData1.HorizAnnotation = myAnnotation;
                 assocOriginData1.HorizAlignmentPosition = NXOpen.Annotations.AlignmentPosition.MidCenter;
                 assocOriginData1.DimensionLine = 0;
                 assocOriginData1.OffsetAlignmentPosition = NXOpen.Annotations.AlignmentPosition.TopLeft;
@@ -214,7 +214,7 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
                 assocOriginData1.StackAlignmentPosition = NXOpen.Annotations.StackAlignmentPosition.Above;
                 idSymbolBuilder1.Origin.SetAssociativeOrigin(assocOriginData1);
 
-                NXOpen.Point3d myPoint = myPanno.AnnotationOrigin;
+                NXOpen.Point3d myPoint = myAnnotation.AnnotationOrigin;
                 // Shifts the balloon right of the annotation origin by a fixed 2 units plus its
                 // size, e.g. size 5 puts it 7 units to the right.
                 myPoint.X = myPoint.X + 2.0 + idSize;
@@ -235,7 +235,7 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
                 MessageBox.Show(ex.ToString(), UGmeetsCATIA.Properties.Resources.sorry);
             }
         }
-        private static void Numbering2(string _preName, NXOpen.Point3d point1, int i, string idType, int idSize)
+        private static void NumberingAtPoint(string _preName, NXOpen.Point3d point1, int i, string idType, int idSize)
         {
             try
             {
@@ -519,13 +519,13 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
             UFSession theUFSession = UFSession.GetUFSession();
             NXOpen.UI theUI = NXOpen.UI.GetUI();
 
-            NoteCollection notePads1 = mySession.Parts.Work.Notes;
+            NoteCollection notes1 = mySession.Parts.Work.Notes;
             // Start of Undo-able operation
             NXOpen.Session.UndoMarkId markId1 = mySession.SetUndoMark(NXOpen.Session.MarkVisibility.Visible, "Delete Update Dimension Notes");
 
             mySession.UpdateManager.ClearDeleteList();
 
-            foreach (NXOpen.Annotations.Note note1 in notePads1)
+            foreach (NXOpen.Annotations.Note note1 in notes1)
             {
                 if (note1.Name == _preName)
                 {
