@@ -45,11 +45,9 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
                         idSymbolBuilder1.Destroy();
                     }
                 }
-                var taggedObjects = myList.ToArray();
-
                 // Leaves the matched balloons highlighted as the global selection; callers that
                 // only want the lists clear it afterwards.
-                theUI.SelectionManager.RequestSelections(taggedObjects);
+                theUI.SelectionManager.RequestSelections(myList.ToArray());
 
                 return myList;
             }
@@ -71,7 +69,7 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
 
                 theUI.SelectionManager.ClearGlobalSelectionList();
 
-                var numberList = new List<string>();
+                List<string> numberList;
                 // Reuses the selection routine only to collect the balloons; the number list is
                 // not needed here.
                 List<NXOpen.TaggedObject> myList = SelectAllPreNameId(_preName, out numberList);
@@ -157,7 +155,7 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
             NXOpen.UI theUI = NXOpen.UI.GetUI();
             NXOpen.Part workPart = mySession.Parts.Work;
 
-            double[] interestPoint = new double[3];
+            double[] interestPoint;
             do
             {
                 interestPoint = SelectScreenPoint();
@@ -311,8 +309,8 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
         }
         public static List<string> GetNumberInfoList(string _preName, out List<string> duplicateList, out List<string> missingList, out int numberQty, out int maxNumber)
         {
-            var myList = new List<NXOpen.TaggedObject>();
-            var numberList = new List<string>();
+            List<NXOpen.TaggedObject> myList;
+            List<string> numberList;
             numberQty = 0;
             maxNumber = 0;
             duplicateList = new List<string>();
@@ -384,7 +382,7 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
             UFSession theUFSession = UFSession.GetUFSession();
             NXOpen.UI theUI = NXOpen.UI.GetUI();
             NXOpen.Part workPart = mySession.Parts.Work;
-            var numberList = new List<string>();
+            List<string> numberList;
             List<NXOpen.TaggedObject> myList = SelectAllPreNameId(_preName, out numberList);
             if (myList.Count == 0)
             {
@@ -419,7 +417,7 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
                 NXOpen.Annotations.IdSymbolBuilder idSymbolBuilder1 = workPart.Annotations.IdSymbols.CreateIdSymbolBuilder(originID);
 
                 idSymbolBuilder1.UpperText = Value.ToString();
-                NXOpen.NXObject nXObject1 = idSymbolBuilder1.Commit();
+                idSymbolBuilder1.Commit();
                 idSymbolBuilder1.Destroy();
 
                 Value = Value + 1;
@@ -443,8 +441,7 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
             NXOpen.UI theUI = NXOpen.UI.GetUI();
             NXOpen.Part workPart = mySession.Parts.Work;
 
-            double[] interestPoint = new double[3];
-            interestPoint = SelectScreenPoint();
+            double[] interestPoint = SelectScreenPoint();
             if (interestPoint == null)
             {
                 return;
@@ -545,9 +542,9 @@ public static List<TaggedObject> SelectAllPreNameId(string _preName, out List<st
             NXOpen.UI theUI = NXOpen.UI.GetUI();
             NXOpen.Part workPart = mySession.Parts.Work;
 
-            var numberList = new List<string>();
-            var duplicateList = new List<string>();
-            var missingList = new List<string>();
+            List<string> numberList;
+            List<string> duplicateList;
+            List<string> missingList;
             int numberQty;
             int maxNumber;
 
